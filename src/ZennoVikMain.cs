@@ -756,7 +756,7 @@ namespace ZennoVik
                 ZennoVikMessageBox frmSavedFile = new ZennoVikMessageBox(ZennoVikLibrary.Utilities.ZennoVikMessageBoxTypes.OkInformation, "Datei wurde gespeichert.");
                 frmSavedFile.ShowDialog();
             }
-            catch (ArgumentException ex)
+            catch (Exception ex)
             {
                 ZennoVikMessageBox frmFileNotSaved = new ZennoVikMessageBox(ZennoVikLibrary.Utilities.ZennoVikMessageBoxTypes.Warning, "Datei konnte nicht gespeichert werden. Fehler: " + ex.Message);
                 frmFileNotSaved.ShowDialog();
@@ -784,7 +784,7 @@ namespace ZennoVik
                     fileName = openFileDialog1.FileName;
                     lblFileName.Text = fileName;
                 }
-                catch (ArgumentException ex)
+                catch (Exception ex)
                 {
                     ZennoVikMessageBox frmFileNotOpened = new ZennoVikMessageBox(ZennoVikLibrary.Utilities.ZennoVikMessageBoxTypes.Warning, "Datei konnte nicht geöffnet werden. Fehler: " + ex.Message);
                     frmFileNotOpened.ShowDialog();

@@ -16,11 +16,18 @@ namespace ZennoVik.Tests
     {
         private readonly Queue<KeyValuePair<Type, Action<Form>>> steps = new Queue<KeyValuePair<Type, Action<Form>>>();
         private readonly Timer timer = new Timer { Interval = 100 };
+        private readonly DateTime end = DateTime.Now.AddSeconds(20);
 
         public Answers()
         {
             timer.Tick += (sender, e) =>
             {
+                if (DateTime.Now > end)
+                {
+                    // A window the test did not expect, or did not find: close it so that the test ends.
+                    Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                    return;
+                }
                 Form form = steps.Count == 0 ? null : Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType() == steps.Peek().Key && f.Visible);
                 if (form != null)
                 {
@@ -33,6 +40,20 @@ namespace ZennoVik.Tests
         public Answers Then<T>(Action<T> answer) where T : Form
         {
             steps.Enqueue(new KeyValuePair<Type, Action<Form>>(typeof(T), form => answer((T)form)));
+            return this;
+        }
+
+        /// <summary>Answers Mono's file or print dialog: types the file name, if any, then clicks the button.</summary>
+        public Answers ThenDialog(string fileName, string button)
+        {
+            steps.Enqueue(new KeyValuePair<Type, Action<Form>>(typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic), form =>
+            {
+                if (fileName != null)
+                {
+                    Editor.All(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                }
+                Editor.All(form).OfType<Button>().First(b => b.Text == button).PerformClick();
+            }));
             return this;
         }
 
@@ -83,6 +104,17 @@ namespace ZennoVik.Tests
         public static RichTextBox Input(ZennoVikMain main)
         {
             return (RichTextBox)Find(main, "richInput");
+        }
+
+        /// <summary>Presses the keys in a control of a window, as its KeyDown event.</summary>
+        public static void Key(Control control, Keys keys)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(keys) });
+        }
+
+        public static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
         public static Control Find(Control parent, string name)
