@@ -101,6 +101,17 @@ namespace ZennoVik.Tests
             }
         }
 
+        /// <summary>Lets the windows work until the condition holds, for some seconds at the most.</summary>
+        public static void Wait(Func<bool> until, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end && !until())
+            {
+                System.Threading.Thread.Sleep(50);
+                Application.DoEvents();
+            }
+        }
+
         public static RichTextBox Input(ZennoVikMain main)
         {
             return (RichTextBox)Find(main, "richInput");

@@ -106,12 +106,32 @@ namespace ZennoVik.Tests
             Assert.True(Editor.Find(main, "panInfo").Visible);
 
             Editor.Press(main, Keys.F12);
-            for (int i = 0; i < 20 && main.WindowState != FormWindowState.Minimized; i++)
-            {
-                System.Threading.Thread.Sleep(100);
-                Application.DoEvents();
-            }
+            Editor.Wait(() => main.WindowState == FormWindowState.Minimized, 2);
             Assert.Equal(FormWindowState.Minimized, main.WindowState);
+        }
+
+        private static void Settings(int margin, string userName, string button)
+        {
+            ZennoVikSettings settings = Application.OpenForms.OfType<ZennoVikSettings>().Single();
+            Editor.All(settings).OfType<NumericUpDown>().First().Value = margin;
+            Editor.All(settings).OfType<TextBox>().Where(box => box.Parent is TableLayoutPanel).ElementAt(1).Text = userName;
+            Editor.All(settings).OfType<Button>().Single(b => b.Text == button).PerformClick();
+        }
+
+        [Fact]
+        public void F6SavesAndAppliesTheMarginAndTheAccountAndCancelChangesNothing()
+        {
+            Properties.Settings.Default.Reset();
+            Editor.Press(main, Keys.F6, new Answers().Then<ZennoVikSettings>(form => Settings(123, "autor", "OK")));
+            Properties.Settings.Default.Reload();
+            Assert.Equal(123, Properties.Settings.Default.LeftMargin);
+            Assert.Equal("autor", Properties.Settings.Default.UserName);
+            Editor.Wait(() => Editor.Find(main, "LeftPanel").Width == 123, 2);
+            Assert.Equal(123, Editor.Find(main, "LeftPanel").Width);
+
+            Editor.Press(main, Keys.F6, new Answers().Then<ZennoVikSettings>(form => Settings(7, "niemand", "Abbrechen")));
+            Assert.Equal(123, Properties.Settings.Default.LeftMargin);
+            Assert.Equal("autor", Properties.Settings.Default.UserName);
         }
 
         [Fact]

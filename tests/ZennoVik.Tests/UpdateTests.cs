@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ZennoVik.Tests
+{
+    public class UpdateTests
+    {
+        /// <summary>Starts the editor beside the update stand-in and lets its update timer run.</summary>
+        private static void RunUpdateCheck(string version, string release, Answers answers, Func<bool> until)
+        {
+            using (Process service = Process.Start(new ProcessStartInfo("python3", "../../../../../stubs/update_server.py " + version + " " + release) { UseShellExecute = false }))
+            using (ZennoVikMain main = Editor.Start())
+            using (answers)
+            {
+                Editor.Wait(until, 10);
+                service.Kill();
+            }
+        }
+
+        [Fact]
+        public void ANewerVersionIsOfferedAndNeinDownloadsNothing()
+        {
+            string release = Path.GetTempFileName();
+            string question = null;
+            Answers answers = new Answers().Then<ZennoVikMessageBox>(box => { question = Editor.Texts(box); box.DialogResult = DialogResult.No; });
+            RunUpdateCheck("9.9.9.9", release, answers, () => answers.Done);
+
+            Assert.Contains("Eine neue Version liegt zum Download bereit", question);
+            Assert.False(File.Exists(Path.GetFileName(release)));
+        }
+
+        [Fact]
+        public void TheSameVersionAsksNothing()
+        {
+            RunUpdateCheck(Tools.GetAssemblyVersion(), Path.GetTempFileName(), new Answers(), () => Application.OpenForms.OfType<ZennoVikMessageBox>().Any());
+
+            Assert.Empty(Application.OpenForms.OfType<ZennoVikMessageBox>());
+        }
+    }
+}
