@@ -21,24 +21,13 @@ namespace ZennoVik
         private void InitializeComponent()
         {
             this.lblText = new Label();
-            // 
-            // lblText
-            // 
             this.lblText.Dock = DockStyle.Fill;
             this.lblText.TextAlign = ContentAlignment.MiddleCenter;
             this.lblText.Click += new EventHandler(this.Closing_Event);
-            // 
-            // About
-            // 
-            this.BackColor = Color.Black;
             this.ClientSize = new Size(500, 300);
             this.Controls.Add(this.lblText);
-            this.Font = new Font("Courier New", 10F);
-            this.ForeColor = Color.Silver;
-            this.FormBorderStyle = FormBorderStyle.None;
             this.KeyPreview = true;
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
+            Tools.StyleWindow(this);
             this.Text = "ZennoVik";
             this.KeyDown += new KeyEventHandler(this.Closing_Event);
         }

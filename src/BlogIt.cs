@@ -30,48 +30,27 @@ namespace ZennoVik
             this.txtTitle = new TextBox();
             this.txtText = new TextBox();
             this.btnPublish = new Button();
-            // 
-            // lblTitle
-            // 
             this.lblTitle.Dock = DockStyle.Top;
             this.lblTitle.Text = "Titel:";
-            // 
-            // txtTitle
-            // 
             this.txtTitle.BackColor = Color.Black;
             this.txtTitle.Dock = DockStyle.Top;
             this.txtTitle.ForeColor = Color.Silver;
-            // 
-            // txtText
-            // 
             this.txtText.BackColor = Color.Black;
             this.txtText.Dock = DockStyle.Fill;
             this.txtText.ForeColor = Color.Silver;
             this.txtText.Multiline = true;
             this.txtText.ReadOnly = true;
-            // 
-            // btnPublish
-            // 
             this.btnPublish.Dock = DockStyle.Bottom;
             this.btnPublish.Text = "Veröffentlichen";
             this.btnPublish.Click += new EventHandler(this.btnPublish_Click);
-            // 
-            // BlogIt
-            // 
             this.AcceptButton = this.btnPublish;
-            this.BackColor = Color.Black;
             this.ClientSize = new Size(700, 500);
             this.Controls.Add(this.txtText);
             this.Controls.Add(this.txtTitle);
             this.Controls.Add(this.lblTitle);
             this.Controls.Add(this.btnPublish);
-            this.Font = new Font("Courier New", 10F);
-            this.ForeColor = Color.Silver;
-            this.FormBorderStyle = FormBorderStyle.None;
             this.KeyPreview = true;
-            this.Padding = new Padding(10);
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
+            Tools.StyleWindow(this);
             this.Text = "Blog it";
             this.KeyDown += new KeyEventHandler(this.BlogIt_KeyDown);
         }

@@ -34,29 +34,16 @@ namespace ZennoVik
         {
             this.txtAddress = new TextBox();
             this.webBrowser = new WebBrowser();
-            // 
-            // txtAddress
-            // 
             this.txtAddress.BackColor = Color.Black;
             this.txtAddress.Dock = DockStyle.Top;
             this.txtAddress.ForeColor = Color.Silver;
             this.txtAddress.KeyDown += new KeyEventHandler(this.txtAddress_KeyDown);
-            // 
-            // webBrowser
-            // 
             this.webBrowser.Dock = DockStyle.Fill;
-            // 
-            // Browser
-            // 
-            this.BackColor = Color.Black;
             this.ClientSize = new Size(1000, 700);
             this.Controls.Add(this.webBrowser);
             this.Controls.Add(this.txtAddress);
-            this.Font = new Font("Courier New", 10F);
-            this.FormBorderStyle = FormBorderStyle.None;
             this.KeyPreview = true;
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
+            Tools.StyleWindow(this);
             this.Text = "ZennoVik Browser";
             this.KeyDown += new KeyEventHandler(this.Browser_KeyDown);
         }

@@ -1,4 +1,6 @@
+using System.Drawing;
 using System.Reflection;
+using System.Windows.Forms;
 
 namespace ZennoVik
 {
@@ -13,6 +15,20 @@ namespace ZennoVik
         public static string GetAssemblyVersion()
         {
             return Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        }
+
+        /// <summary>
+        /// Gives a window the look of the editor: black, silver Courier New, no border, centred.
+        /// </summary>
+        public static void StyleWindow(Form window)
+        {
+            window.BackColor = Color.Black;
+            window.Font = new Font("Courier New", 10F);
+            window.ForeColor = Color.Silver;
+            window.FormBorderStyle = FormBorderStyle.None;
+            window.Padding = new Padding(10);
+            window.ShowInTaskbar = false;
+            window.StartPosition = FormStartPosition.CenterScreen;
         }
     }
 }

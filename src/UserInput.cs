@@ -30,30 +30,15 @@ namespace ZennoVik
         {
             this.lblQuestion = new Label();
             this.txtInput = new TextBox();
-            // 
-            // lblQuestion
-            // 
             this.lblQuestion.Dock = DockStyle.Top;
-            // 
-            // txtInput
-            // 
             this.txtInput.BackColor = Color.Black;
             this.txtInput.Dock = DockStyle.Top;
             this.txtInput.ForeColor = Color.Silver;
             this.txtInput.KeyDown += new KeyEventHandler(this.txtInput_KeyDown);
-            // 
-            // UserInput
-            // 
-            this.BackColor = Color.Black;
             this.ClientSize = new Size(500, 70);
             this.Controls.Add(this.txtInput);
             this.Controls.Add(this.lblQuestion);
-            this.Font = new Font("Courier New", 10F);
-            this.ForeColor = Color.Silver;
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Padding = new Padding(10);
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
+            Tools.StyleWindow(this);
             this.Text = "ZennoVik";
         }
 

@@ -49,56 +49,29 @@ namespace ZennoVik
             this.btnOk = new Button();
             this.btnNo = new Button();
             this.timClose = new Timer();
-            // 
-            // lblTitle
-            // 
             this.lblTitle.Dock = DockStyle.Top;
             this.lblTitle.Text = "Information";
-            // 
-            // lblMessage
-            // 
             this.lblMessage.Dock = DockStyle.Fill;
             this.lblMessage.TextAlign = ContentAlignment.MiddleCenter;
-            // 
-            // btnOk
-            // 
             this.btnOk.DialogResult = DialogResult.OK;
             this.btnOk.Dock = DockStyle.Right;
             this.btnOk.Text = "OK";
-            // 
-            // btnNo
-            // 
             this.btnNo.DialogResult = DialogResult.No;
             this.btnNo.Dock = DockStyle.Right;
             this.btnNo.Text = "Nein";
             this.btnNo.Visible = false;
-            // 
-            // panButtons
-            // 
             this.panButtons.Controls.Add(this.btnOk);
             this.panButtons.Controls.Add(this.btnNo);
             this.panButtons.Dock = DockStyle.Bottom;
             this.panButtons.Height = 30;
-            // 
-            // timClose
-            // 
             this.timClose.Tick += new EventHandler(this.timClose_Tick);
-            // 
-            // ZennoVikMessageBox
-            // 
             this.AcceptButton = this.btnOk;
             this.CancelButton = this.btnOk;
-            this.BackColor = Color.Black;
             this.ClientSize = new Size(500, 160);
             this.Controls.Add(this.lblMessage);
             this.Controls.Add(this.panButtons);
             this.Controls.Add(this.lblTitle);
-            this.Font = new Font("Courier New", 10F);
-            this.ForeColor = Color.Silver;
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Padding = new Padding(10);
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
+            Tools.StyleWindow(this);
             this.Text = "ZennoVik";
         }
 

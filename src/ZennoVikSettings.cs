@@ -80,14 +80,8 @@ namespace ZennoVik
             this.btnOk.Click += new EventHandler(this.btnOk_Click);
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Text = "Abbrechen";
-            // 
-            // lblMessage
-            // 
             this.lblMessage.Dock = DockStyle.Top;
             this.lblMessage.ForeColor = Color.Red;
-            // 
-            // tabFields
-            // 
             this.tabFields.ColumnCount = 2;
             this.tabFields.Dock = DockStyle.Fill;
             AddRow("Linker Rand", this.nudLeftMargin);
@@ -103,21 +97,12 @@ namespace ZennoVik
             AddRow("", this.btnBackgroundColor);
             AddRow("", this.btnOk);
             AddRow("", this.btnCancel);
-            // 
-            // ZennoVikSettings
-            // 
             this.AcceptButton = this.btnOk;
             this.CancelButton = this.btnCancel;
-            this.BackColor = Color.Black;
             this.ClientSize = new Size(700, 460);
             this.Controls.Add(this.tabFields);
             this.Controls.Add(this.lblMessage);
-            this.Font = new Font("Courier New", 10F);
-            this.ForeColor = Color.Silver;
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Padding = new Padding(10);
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
+            Tools.StyleWindow(this);
             this.Text = "Einstellungen";
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -14,52 +15,59 @@ namespace ZennoVik.Tests
     /// </summary>
     internal sealed class Answers : IDisposable
     {
-        private readonly Queue<KeyValuePair<Type, Action<Form>>> steps = new Queue<KeyValuePair<Type, Action<Form>>>();
-        private readonly Timer timer = new Timer { Interval = 100 };
+        private readonly Queue<Tuple<Type, Action<Form>>> steps = new Queue<Tuple<Type, Action<Form>>>();
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
         private readonly DateTime end = DateTime.Now.AddSeconds(20);
 
         public Answers()
         {
             timer.Tick += (sender, e) =>
             {
-                if (DateTime.Now > end)
+                // Past the end, a window that the test did not expect is closed, so that the test ends.
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible
+                    && (DateTime.Now > end ? f.Modal : steps.Count > 0 && f.GetType() == steps.Peek().Item1));
+                if (form != null && DateTime.Now > end)
                 {
-                    // A window the test did not expect, or did not find: close it so that the test ends.
-                    Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
-                    return;
+                    form.Close();
                 }
-                Form form = steps.Count == 0 ? null : Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType() == steps.Peek().Key && f.Visible);
-                if (form != null)
+                else if (form != null)
                 {
-                    steps.Dequeue().Value(form);
+                    steps.Dequeue().Item2(form);
                 }
             };
-            timer.Start();
         }
 
-        public Answers Then<T>(Action<T> answer) where T : Form
+        public bool Done
         {
-            steps.Enqueue(new KeyValuePair<Type, Action<Form>>(typeof(T), form => answer((T)form)));
-            return this;
+            get { return steps.Count == 0; }
         }
 
-        /// <summary>Answers Mono's file or print dialog: types the file name, if any, then clicks the button.</summary>
+        /// <summary>The texts of the windows answered, in order.</summary>
+        public List<string> Shown { get; } = new List<string>();
+
+        /// <summary>Answers the next window of that type; with no answer, closes it.</summary>
+        public Answers Then<T>(Action<T> answer = null) where T : Form
+        {
+            return Then(typeof(T), form => (answer ?? (window => window.Close()))((T)form));
+        }
+
+        /// <summary>Answers Mono's file or print dialog: types the file name, if any, and clicks the button.</summary>
         public Answers ThenDialog(string fileName, string button)
         {
-            steps.Enqueue(new KeyValuePair<Type, Action<Form>>(typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic), form =>
+            return Then(typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic), form =>
             {
                 if (fileName != null)
                 {
                     Editor.All(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
                 }
                 Editor.All(form).OfType<Button>().First(b => b.Text == button).PerformClick();
-            }));
-            return this;
+            });
         }
 
-        public bool Done
+        private Answers Then(Type type, Action<Form> answer)
         {
-            get { return steps.Count == 0; }
+            steps.Enqueue(Tuple.Create<Type, Action<Form>>(type, form => { Shown.Add(Editor.Texts(form)); answer(form); }));
+            return this;
         }
 
         public void Dispose()
@@ -73,9 +81,13 @@ namespace ZennoVik.Tests
     /// </summary>
     internal static class Editor
     {
-        /// <summary>Shows the editor and closes the About window that it opens on load.</summary>
+        // Once F5 has started Mono's System.Web, it hides the test host's configuration: each start gives it back.
+        private static readonly FieldInfo ConfigSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+        private static readonly object HostConfigSystem = ConfigSystem.GetValue(null);
+
         public static ZennoVikMain Start()
         {
+            ConfigSystem.SetValue(null, HostConfigSystem);
             ZennoVikMain main = new ZennoVikMain();
             using (new Answers().Then<About>(about => about.Close()))
             {
@@ -84,31 +96,29 @@ namespace ZennoVik.Tests
             return main;
         }
 
-        /// <summary>Presses the keys in the editor's text, through its key handler.</summary>
-        public static void Press(ZennoVikMain main, Keys keys)
-        {
-            typeof(ZennoVikMain).GetMethod("richInput_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(main, new object[] { Input(main), new KeyEventArgs(keys) });
-        }
-
-        /// <summary>Presses the keys while the answers answer the windows they open.</summary>
-        public static void Press(ZennoVikMain main, Keys keys, Answers answers)
+        /// <summary>Presses the keys in the editor's text, through its key handler, while the answers answer its windows.</summary>
+        public static void Press(ZennoVikMain main, Keys keys, Answers answers = null)
         {
             using (answers)
             {
-                Press(main, keys);
-                Assert.True(answers.Done, "a window that the test expected was not shown");
+                typeof(ZennoVikMain).GetMethod("richInput_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(main, new object[] { Input(main), new KeyEventArgs(keys) });
+                Assert.True(answers == null || answers.Done, "a window that the test expected was not shown");
             }
+        }
+
+        /// <summary>Presses the keys in a control of a window.</summary>
+        public static void Key(Control control, Keys keys)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(keys) });
         }
 
         /// <summary>Lets the windows work until the condition holds, for some seconds at the most.</summary>
         public static void Wait(Func<bool> until, int seconds)
         {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (DateTime.Now < end && !until())
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end && !until(); Application.DoEvents())
             {
-                System.Threading.Thread.Sleep(50);
-                Application.DoEvents();
+                Thread.Sleep(50);
             }
         }
 
@@ -117,10 +127,9 @@ namespace ZennoVik.Tests
             return (RichTextBox)Find(main, "richInput");
         }
 
-        /// <summary>Presses the keys in a control of a window, as its KeyDown event.</summary>
-        public static void Key(Control control, Keys keys)
+        public static Control Find(Control parent, string name)
         {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(keys) });
+            return parent.Controls.Find(name, true).Single();
         }
 
         public static IEnumerable<Control> All(Control parent)
@@ -128,15 +137,10 @@ namespace ZennoVik.Tests
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
-        public static Control Find(Control parent, string name)
-        {
-            return parent.Controls.Find(name, true).Single();
-        }
-
         /// <summary>All the texts a window shows.</summary>
-        public static string Texts(Control control)
+        public static string Texts(Control window)
         {
-            return control.Text + " " + String.Join(" ", control.Controls.Cast<Control>().Select(Texts));
+            return window.Text + " " + String.Join(" ", All(window).Select(c => c.Text));
         }
     }
 }

@@ -2,10 +2,11 @@ using System;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using System.Reflection;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using ZennoVik.Properties;
 
 namespace ZennoVik.Tests
 {
@@ -13,6 +14,7 @@ namespace ZennoVik.Tests
     {
         private readonly ZennoVikMain main = Editor.Start();
         private readonly RichTextBox input;
+        private readonly string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
 
         public KeyTests()
         {
@@ -24,9 +26,9 @@ namespace ZennoVik.Tests
             main.Dispose();
         }
 
-        private string Label(string name)
+        private int Width(string panel)
         {
-            return Editor.Find(main, name).Text;
+            return Editor.Find(main, panel).Width;
         }
 
         [Fact]
@@ -35,15 +37,14 @@ namespace ZennoVik.Tests
             input.Text = "Hallo schöne Welt";
             Editor.Press(main, Keys.Space);
             Editor.Press(main, Keys.Return);
-
-            Assert.Equal("Zeichen: 17", Label("lblStroke"));
-            Assert.Equal("Wörter: 3", Label("lblWords"));
+            Assert.Equal("Zeichen: 17", Editor.Find(main, "lblStroke").Text);
+            Assert.Equal("Wörter: 3", Editor.Find(main, "lblWords").Text);
         }
 
         [Fact]
         public void TextTurnsRedAt140CharactersAndSilverBelow()
         {
-            Properties.Settings.Default.TweetWarning = true;
+            Settings.Default.TweetWarning = true;
             input.Text = new string('a', 140);
             input.Select(139, 1);
             Assert.Equal(Color.Red.ToArgb(), input.SelectionColor.ToArgb());
@@ -57,13 +58,13 @@ namespace ZennoVik.Tests
         public void F1ShowsTheKeysAndF11TheCopyright()
         {
             Editor.Press(main, Keys.F1);
-            Form help = Application.OpenForms.OfType<Help>().Single();
-            Assert.Contains("F12", Editor.Texts(help));
+            Help help = Application.OpenForms.OfType<Help>().Single();
+            Assert.Contains("Strg+F  Suchen", Editor.Texts(help));
             help.Close();
 
-            string copyright = null;
-            Editor.Press(main, Keys.F11, new Answers().Then<Copyright>(form => { copyright = Editor.Texts(form); form.Close(); }));
-            Assert.Contains("Copyright", copyright);
+            Answers answers = new Answers().Then<Copyright>();
+            Editor.Press(main, Keys.F11, answers);
+            Assert.Contains("Copyright", answers.Shown[0]);
         }
 
         [Fact]
@@ -71,11 +72,11 @@ namespace ZennoVik.Tests
         {
             Editor.Press(main, Keys.F2);
             Assert.Equal(FormBorderStyle.Sizable, main.FormBorderStyle);
-            Assert.Equal(5, Editor.Find(main, "LeftPanel").Width);
+            Assert.Equal(5, Width("LeftPanel"));
 
             Editor.Press(main, Keys.F2);
             Assert.Equal(FormBorderStyle.None, main.FormBorderStyle);
-            Assert.Equal(Properties.Settings.Default.LeftMargin, Editor.Find(main, "LeftPanel").Width);
+            Assert.Equal(Settings.Default.LeftMargin, Width("LeftPanel"));
         }
 
         [Fact]
@@ -84,8 +85,9 @@ namespace ZennoVik.Tests
             input.Text = "eins zwei drei zwei";
             Editor.Press(main, Keys.Control | Keys.F, new Answers().Then<UserInput>(form =>
             {
-                Editor.All(form).OfType<TextBox>().Single().Text = "zwei";
-                Editor.Key(Editor.All(form).OfType<TextBox>().Single(), Keys.Return);
+                TextBox text = Editor.All(form).OfType<TextBox>().Single();
+                text.Text = "zwei";
+                Editor.Key(text, Keys.Return);
             }));
             Assert.Equal(5, input.SelectionStart);
             Editor.Press(main, Keys.F3);
@@ -110,7 +112,7 @@ namespace ZennoVik.Tests
             Assert.Equal(FormWindowState.Minimized, main.WindowState);
         }
 
-        private static void Settings(int margin, string userName, string button)
+        private static void AnswerSettings(int margin, string userName, string button)
         {
             ZennoVikSettings settings = Application.OpenForms.OfType<ZennoVikSettings>().Single();
             Editor.All(settings).OfType<NumericUpDown>().First().Value = margin;
@@ -121,31 +123,30 @@ namespace ZennoVik.Tests
         [Fact]
         public void F6SavesAndAppliesTheMarginAndTheAccountAndCancelChangesNothing()
         {
-            Properties.Settings.Default.Reset();
-            Editor.Press(main, Keys.F6, new Answers().Then<ZennoVikSettings>(form => Settings(123, "autor", "OK")));
-            Properties.Settings.Default.Reload();
-            Assert.Equal(123, Properties.Settings.Default.LeftMargin);
-            Assert.Equal("autor", Properties.Settings.Default.UserName);
-            Editor.Wait(() => Editor.Find(main, "LeftPanel").Width == 123, 2);
-            Assert.Equal(123, Editor.Find(main, "LeftPanel").Width);
+            Settings.Default.Reset();
+            Editor.Press(main, Keys.F6, new Answers().Then<ZennoVikSettings>(form => AnswerSettings(123, "autor", "OK")));
+            Settings.Default.Reload();
+            Assert.Equal(123, Settings.Default.LeftMargin);
+            Assert.Equal("autor", Settings.Default.UserName);
+            Editor.Wait(() => Width("LeftPanel") == 123, 2);
+            Assert.Equal(123, Width("LeftPanel"));
 
-            Editor.Press(main, Keys.F6, new Answers().Then<ZennoVikSettings>(form => Settings(7, "niemand", "Abbrechen")));
-            Assert.Equal(123, Properties.Settings.Default.LeftMargin);
-            Assert.Equal("autor", Properties.Settings.Default.UserName);
+            Editor.Press(main, Keys.F6, new Answers().Then<ZennoVikSettings>(form => AnswerSettings(7, "niemand", "Abbrechen")));
+            Assert.Equal(123, Settings.Default.LeftMargin);
+            Assert.Equal("autor", Settings.Default.UserName);
         }
 
         [Fact]
         public void CtrlSSavesCtrlOOpensAndEscLeaves()
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
             input.Text = "Gespeichert";
-            Editor.Press(main, Keys.Control | Keys.S, new Answers().ThenDialog(file, "Save").Then<ZennoVikMessageBox>(box => box.Close()));
+            Editor.Press(main, Keys.Control | Keys.S, new Answers().ThenDialog(file, "Save").Then<ZennoVikMessageBox>());
             Assert.Equal("Gespeichert", File.ReadAllText(file).TrimEnd());
 
             File.WriteAllText(file, "Geöffnet");
             Editor.Press(main, Keys.Control | Keys.O, new Answers().ThenDialog(file, "Open"));
             Assert.Equal("Geöffnet", input.Text.TrimEnd());
-            Assert.Equal(file, Label("lblFileName"));
+            Assert.Equal(file, Editor.Find(main, "lblFileName").Text);
 
             Editor.Press(main, Keys.Escape);
             Assert.True(main.IsDisposed);
@@ -154,12 +155,9 @@ namespace ZennoVik.Tests
         [Fact]
         public void EscWithChangesSavesOnJaAndLeavesOnNein()
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
             input.Text = "Neu";
-            Editor.Press(main, Keys.Escape, new Answers()
-                .Then<ZennoVikMessageBox>(box => box.DialogResult = DialogResult.Yes)
-                .ThenDialog(file, "Save")
-                .Then<ZennoVikMessageBox>(box => box.Close()));
+            Editor.Press(main, Keys.Escape, new Answers().Then<ZennoVikMessageBox>(box => box.DialogResult = DialogResult.Yes)
+                .ThenDialog(file, "Save").Then<ZennoVikMessageBox>());
             Assert.Equal("Neu", File.ReadAllText(file).TrimEnd());
             Assert.False(main.IsDisposed);
 
@@ -170,25 +168,23 @@ namespace ZennoVik.Tests
         }
 
         [Fact]
+        public void SavingWhereNothingCanBeWrittenWarns()
+        {
+            Answers answers = new Answers().ThenDialog("/proc/zennovik.txt", "Save").Then<ZennoVikMessageBox>();
+            Editor.Press(main, Keys.Control | Keys.S, answers);
+            Assert.Contains("Datei konnte nicht gespeichert werden", answers.Shown[1]);
+        }
+
+        [Fact]
         public void CtrlDPrintsTheText()
         {
-            PrintDocument document = (PrintDocument)typeof(ZennoVikMain).GetField("printDocument", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
             PreviewPrintController preview = new PreviewPrintController();
-            document.PrintController = preview;
+            ((PrintDocument)typeof(ZennoVikMain).GetField("printDocument", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).PrintController = preview;
             input.Text = "Gedruckt";
             Editor.Press(main, Keys.Control | Keys.D, new Answers().ThenDialog(null, "OK"));
 
             Bitmap page = (Bitmap)preview.GetPreviewPageInfo().Single().Image;
-            Assert.Contains(Enumerable.Range(0, 100).Select(x => page.GetPixel(x, 10).GetBrightness()), brightness => brightness < 0.5);
-        }
-
-        [Fact]
-        public void SavingWherNothingCanBeWrittenWarns()
-        {
-            string warning = null;
-            Editor.Press(main, Keys.Control | Keys.S, new Answers().ThenDialog("/proc/zennovik.txt", "Save")
-                .Then<ZennoVikMessageBox>(box => { warning = Editor.Texts(box); box.Close(); }));
-            Assert.Contains("Datei konnte nicht gespeichert werden", warning);
+            Assert.Contains(Enumerable.Range(0, 100), x => page.GetPixel(x, 10).GetBrightness() < 0.5);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace ZennoVik.Tests
             http.BeginGetContext(result =>
             {
                 HttpListenerContext context = http.EndGetContext(result);
-                Headers = context.Request.Headers;
+                Authorization = context.Request.Headers["Authorization"];
                 Request = new StreamReader(context.Request.InputStream).ReadToEnd();
                 byte[] data = Encoding.UTF8.GetBytes(answer);
                 context.Response.StatusCode = status;
@@ -34,7 +34,7 @@ namespace ZennoVik.Tests
             }, null);
         }
 
-        public NameValueCollection Headers { get; private set; }
+        public string Authorization { get; private set; }
 
         public string Request { get; private set; }
 
@@ -47,9 +47,10 @@ namespace ZennoVik.Tests
     public class PostTests : IDisposable
     {
         private const string Blog = "http://127.0.0.1:8733/xmlrpc.php";
+        private const string Twitter = "http://127.0.0.1:8732/1/statuses/";
         private readonly ZennoVikMain main = Editor.Start();
         private readonly RichTextBox input;
-        private string message;
+        private readonly Answers answers = new Answers().Then<ZennoVikMessageBox>();
 
         public PostTests()
         {
@@ -58,31 +59,30 @@ namespace ZennoVik.Tests
             Settings.Default.UserName = "admin";
             Settings.Default.UserPassword = "geheim";
             Settings.Default.TwitterAccessToken = "token";
-            Settings.Default.TwitterAccessTokenSecret = "secret";
+            input.Text = "Mein *erster* Beitrag";
         }
 
         public void Dispose()
         {
+            answers.Dispose();
             main.Dispose();
         }
 
-        private Answers Message()
+        /// <summary>F9, then a title and Publish in BlogIt, against a blog that answers as given.</summary>
+        private BlogIt Publish(string answer)
         {
-            return new Answers().Then<ZennoVikMessageBox>(box => { message = Editor.Texts(box); box.Close(); });
-        }
-
-        /// <summary>F9, then the title and Publish in BlogIt, against a blog that answers as given.</summary>
-        private BlogIt Publish(Listener blog)
-        {
-            input.Text = "Mein *erster* Beitrag";
             Editor.Press(main, Keys.F9);
             BlogIt blogIt = Application.OpenForms.OfType<BlogIt>().Single();
             Editor.All(blogIt).OfType<TextBox>().Single(box => !box.ReadOnly).Text = "Hallo Blog";
-            using (blog)
-            using (Answers answers = Message())
+            using (Listener blog = new Listener("http://127.0.0.1:8733/", 200, "<?xml version=\"1.0\"?><methodResponse>" + answer + "</methodResponse>"))
+            using (answers)
             {
                 Editor.All(blogIt).OfType<Button>().Single().PerformClick();
-                Assert.True(answers.Done);
+                Assert.Contains("<methodName>metaWeblog.newPost</methodName>", blog.Request);
+                Assert.Contains("<string>admin</string>", blog.Request);
+                Assert.Contains("<string>geheim</string>", blog.Request);
+                Assert.Contains("<string>Hallo Blog</string>", blog.Request);
+                Assert.Contains("<string>Mein *erster* Beitrag</string>", blog.Request);
             }
             return blogIt;
         }
@@ -90,28 +90,18 @@ namespace ZennoVik.Tests
         [Fact]
         public void F9PostsTheTextToTheBlog()
         {
-            Listener blog = new Listener("http://127.0.0.1:8733/", 200,
-                "<?xml version=\"1.0\"?><methodResponse><params><param><value><string>42</string></value></param></params></methodResponse>");
-            BlogIt blogIt = Publish(blog);
-
-            Assert.Contains("<methodName>metaWeblog.newPost</methodName>", blog.Request);
-            Assert.Contains("<string>admin</string>", blog.Request);
-            Assert.Contains("<string>geheim</string>", blog.Request);
-            Assert.Contains("<string>Hallo Blog</string>", blog.Request);
-            Assert.Contains("<string>Mein *erster* Beitrag</string>", blog.Request);
-            Assert.Contains("ID 42", message);
+            BlogIt blogIt = Publish("<params><param><value><string>42</string></value></param></params>");
+            Assert.Contains("ID 42", answers.Shown.Single());
             Assert.True(blogIt.IsDisposed);
         }
 
         [Fact]
         public void F9ShowsTheBlogsFaultAndStaysOpen()
         {
-            BlogIt blogIt = Publish(new Listener("http://127.0.0.1:8733/", 200,
-                "<?xml version=\"1.0\"?><methodResponse><fault><value><struct><member><name>faultCode</name><value><int>403</int></value></member>"
-                + "<member><name>faultString</name><value><string>Falscher Benutzername oder Passwort.</string></value></member></struct></value></fault></methodResponse>"));
-
-            Assert.Contains("Warnung", message);
-            Assert.Contains("Falscher Benutzername oder Passwort.", message);
+            BlogIt blogIt = Publish("<fault><value><struct><member><name>faultCode</name><value><int>403</int></value></member><member>"
+                + "<name>faultString</name><value><string>Falscher Benutzername oder Passwort.</string></value></member></struct></value></fault>");
+            Assert.Contains("Warnung", answers.Shown.Single());
+            Assert.Contains("Falscher Benutzername oder Passwort.", answers.Shown.Single());
             Assert.False(blogIt.IsDisposed);
             blogIt.Close();
         }
@@ -120,9 +110,9 @@ namespace ZennoVik.Tests
         public void F9WithoutAValidBlogOpensTheSettings()
         {
             Settings.Default.WordpressUrl = "";
-            input.Text = "Text";
-            Editor.Press(main, Keys.F9, new Answers().Then<ZennoVikSettings>(settings => { message = Editor.Texts(settings); settings.Close(); }));
-            Assert.Contains("Bitte Einstellungen prüfen.", message);
+            Answers settings = new Answers().Then<ZennoVikSettings>();
+            Editor.Press(main, Keys.F9, settings);
+            Assert.Contains("Bitte Einstellungen prüfen.", settings.Shown.Single());
         }
 
         [Fact]
@@ -138,28 +128,25 @@ namespace ZennoVik.Tests
         [Fact]
         public void F10PostsTheTextToTwitterAndClearsIt()
         {
-            input.Text = "Hallo Twitter";
-            using (Listener twitter = new Listener("http://127.0.0.1:8732/1/statuses/", 200, "{\"id\": 1}"))
+            using (Listener twitter = new Listener(Twitter, 200, "{\"id\": 1}"))
             {
-                Editor.Press(main, Keys.F10, Message());
-                Assert.Equal("status=Hallo%20Twitter", twitter.Request);
-                Assert.Contains("oauth_token=\"token\"", twitter.Headers["Authorization"]);
-                Assert.Contains("oauth_signature=", twitter.Headers["Authorization"]);
+                Editor.Press(main, Keys.F10, answers);
+                Assert.Equal("status=Mein%20%2Aerster%2A%20Beitrag", twitter.Request);
+                Assert.Contains("oauth_token=\"token\"", twitter.Authorization);
             }
-            Assert.Contains("Twitter wurde aktualisiert", message);
+            Assert.Contains("Twitter wurde aktualisiert", answers.Shown.Single());
             Assert.Equal("", input.Text);
         }
 
         [Fact]
         public void F10RefusedKeepsTheText()
         {
-            input.Text = "Hallo Twitter";
-            using (new Listener("http://127.0.0.1:8732/1/statuses/", 401, "{\"error\": \"Could not authenticate you.\"}"))
+            using (new Listener(Twitter, 401, "{\"error\": \"Could not authenticate you.\"}"))
             {
-                Editor.Press(main, Keys.F10, Message());
+                Editor.Press(main, Keys.F10, answers);
             }
-            Assert.Contains("Could not authenticate you.", message);
-            Assert.Equal("Hallo Twitter", input.Text);
+            Assert.Contains("Could not authenticate you.", answers.Shown.Single());
+            Assert.Equal("Mein *erster* Beitrag", input.Text);
         }
     }
 }

@@ -42,9 +42,9 @@ namespace ZennoVik.Tests
         [Fact]
         public void F5WithoutTextWarns()
         {
-            string warning = null;
-            Editor.Press(main, Keys.F5, new Answers().Then<ZennoVikMessageBox>(box => { warning = Editor.Texts(box); box.Close(); }));
-            Assert.Contains("Kein Text für die Vorschau vorhanden.", warning);
+            Answers answers = new Answers().Then<ZennoVikMessageBox>();
+            Editor.Press(main, Keys.F5, answers);
+            Assert.Contains("Kein Text für die Vorschau vorhanden.", answers.Shown.Single());
         }
 
         [Fact]

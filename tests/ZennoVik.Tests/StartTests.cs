@@ -8,9 +8,9 @@ namespace ZennoVik.Tests
         [Fact]
         public void StartShowsAboutThenTheFullScreenEditorWithTheSettings()
         {
-            string about = null;
             string editor = null;
-            using (new Answers().Then<About>(form => { about = Editor.Texts(form); form.Close(); }).Then<ZennoVikMain>(main =>
+            Answers answers = new Answers().Then<About>();
+            using (answers.Then<ZennoVikMain>(main =>
             {
                 editor = Editor.Input(main).Font.Name + " " + Editor.Input(main).Font.Size
                     + " " + Editor.Find(main, "LeftPanel").Width + " " + Editor.Find(main, "RightPanel").Width;
@@ -20,7 +20,7 @@ namespace ZennoVik.Tests
                 Application.Run(new ZennoVikMain());
             }
 
-            Assert.Contains("Version " + Tools.GetAssemblyVersion(), about);
+            Assert.Contains("Version " + Tools.GetAssemblyVersion(), answers.Shown[0]);
             Properties.Settings settings = Properties.Settings.Default;
             Assert.Equal(settings.UserFont.Name + " " + settings.UserFont.Size + " " + settings.LeftMargin + " " + settings.RightMargin, editor);
         }

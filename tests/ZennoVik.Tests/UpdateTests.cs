@@ -12,8 +12,8 @@ namespace ZennoVik.Tests
         /// <summary>Starts the editor beside the update stand-in and lets its update timer run.</summary>
         private static void RunUpdateCheck(string version, string release, Answers answers, Func<bool> until)
         {
-            using (Process service = Process.Start(new ProcessStartInfo("python3", "../../../../../stubs/update_server.py " + version + " " + release) { UseShellExecute = false }))
             using (ZennoVikMain main = Editor.Start())
+            using (Process service = Process.Start(new ProcessStartInfo("python3", "../../../../../stubs/update_server.py " + version + " " + release) { UseShellExecute = false }))
             using (answers)
             {
                 Editor.Wait(until, 10);
@@ -25,11 +25,10 @@ namespace ZennoVik.Tests
         public void ANewerVersionIsOfferedAndNeinDownloadsNothing()
         {
             string release = Path.GetTempFileName();
-            string question = null;
-            Answers answers = new Answers().Then<ZennoVikMessageBox>(box => { question = Editor.Texts(box); box.DialogResult = DialogResult.No; });
+            Answers answers = new Answers().Then<ZennoVikMessageBox>(box => box.DialogResult = DialogResult.No);
             RunUpdateCheck("9.9.9.9", release, answers, () => answers.Done);
 
-            Assert.Contains("Eine neue Version liegt zum Download bereit", question);
+            Assert.Contains("Eine neue Version liegt zum Download bereit", answers.Shown.Single());
             Assert.False(File.Exists(Path.GetFileName(release)));
         }
 
