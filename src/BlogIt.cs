@@ -49,6 +49,7 @@ namespace ZennoVik
             this.Controls.Add(this.txtTitle);
             this.Controls.Add(this.lblTitle);
             this.Controls.Add(this.btnPublish);
+            this.ActiveControl = this.txtTitle;
             this.KeyPreview = true;
             Tools.StyleWindow(this);
             this.Text = "Blog it";

@@ -108,8 +108,10 @@ namespace ZennoVik
 
         private void AddRow(string label, Control field)
         {
+            field.BackColor = Color.Black;
             field.Dock = DockStyle.Fill;
-            this.tabFields.Controls.Add(new Label { Text = label, Dock = DockStyle.Fill });
+            field.ForeColor = Color.Silver;
+            this.tabFields.Controls.Add(new Label { Text = label, AutoSize = true, Dock = DockStyle.Fill });
             this.tabFields.Controls.Add(field);
         }
 
