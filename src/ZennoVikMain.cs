@@ -388,6 +388,7 @@ namespace ZennoVik
                 ZennovikServiceReference.ZennoVikUpdaterClient service = new ZennovikServiceReference.ZennoVikUpdaterClient();
                 service.GetData(55);
                 ZennovikServiceReference.ApplicationInformation applicationInfo = service.GetCurrentApplicationInformation();
+                service.Close();
 
                 if (!applicationInfo.Version.Equals(Tools.GetAssemblyVersion()))
                 {
@@ -398,16 +399,20 @@ namespace ZennoVik
                     DialogResult result = msg.ShowDialog();
                     if (result == System.Windows.Forms.DialogResult.Yes)
                     {
-                        #region Download
-                        progressBarDownload.Visible = true;
-                        WebClient client = new WebClient();
-                        Uri uri = new Uri(applicationInfo.LocationPath + applicationInfo.LocationFile);
-                        string localFile = Path.GetFileName(applicationInfo.LocationFile);
-                        client.DownloadFileAsync(uri, localFile);
-                        downloadedFile = Path.GetFullPath(localFile);
-                        client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(httpClient_DownloadFileCompleted);
-                        client.DownloadProgressChanged += new System.Net.DownloadProgressChangedEventHandler(httpClient_DownloadProgressChanged);
-                        #endregion Download
+                        // The download starts on the window's thread, so that its events come back to that thread.
+                        Invoke((MethodInvoker)delegate
+                        {
+                            #region Download
+                            progressBarDownload.Visible = true;
+                            WebClient client = new WebClient();
+                            Uri uri = new Uri(applicationInfo.LocationPath + applicationInfo.LocationFile);
+                            string localFile = Path.GetFileName(applicationInfo.LocationFile);
+                            client.DownloadFileAsync(uri, localFile);
+                            downloadedFile = Path.GetFullPath(localFile);
+                            client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(httpClient_DownloadFileCompleted);
+                            client.DownloadProgressChanged += new System.Net.DownloadProgressChangedEventHandler(httpClient_DownloadProgressChanged);
+                            #endregion Download
+                        });
                     }
                 }
             }
@@ -424,6 +429,13 @@ namespace ZennoVik
         /// <param name="e"></param>
         private void httpClient_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                progressBarDownload.Visible = false;
+                ZennoVikMessageBox msg = new ZennoVikMessageBox(ZennoVikLibrary.Utilities.ZennoVikMessageBoxTypes.Warning, "Die neue Version konnte nicht geladen werden.");
+                msg.ShowDialog();
+                return;
+            }
             backgroundWorker.RunWorkerAsync();
             this.Close();
         }

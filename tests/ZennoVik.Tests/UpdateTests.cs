@@ -33,6 +33,15 @@ namespace ZennoVik.Tests
         }
 
         [Fact]
+        public void ADownloadThatFailsWarnsAndLeavesTheEditorOpen()
+        {
+            Answers answers = new Answers().Then<ZennoVikMessageBox>(box => box.DialogResult = DialogResult.Yes).Then<ZennoVikMessageBox>();
+            RunUpdateCheck("9.9.9.9", Path.Combine(Path.GetTempPath(), "fehlt", "ZennoVikSetup.exe"), answers, () => answers.Done);
+
+            Assert.Contains("Die neue Version konnte nicht geladen werden", answers.Shown.Last());
+        }
+
+        [Fact]
         public void TheSameVersionAsksNothing()
         {
             RunUpdateCheck(Tools.GetAssemblyVersion(), Path.GetTempFileName(), new Answers(), () => Application.OpenForms.OfType<ZennoVikMessageBox>().Any());
