@@ -325,6 +325,11 @@ namespace ZennoVik
         private string downloadedFile;
 
         /// <summary>
+        /// Characters printed on the pages before.
+        /// </summary>
+        private int printedChars;
+
+        /// <summary>
         /// Current stroke counter.
         /// </summary>
         private int stroke;
@@ -929,8 +934,20 @@ namespace ZennoVik
         /// </summary>
         private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
-            Font printFont = new Font("Courier New", 12);
-            e.Graphics.DrawString(richInput.Text, printFont, Brushes.Black, 0, 0);
+            using (Font printFont = new Font("Courier New", 12))
+            {
+                // Each page prints what fits of the text from where the page before stopped.
+                string text = richInput.Text.Substring(printedChars);
+                int chars, lines;
+                e.Graphics.MeasureString(text, printFont, e.MarginBounds.Size, StringFormat.GenericDefault, out chars, out lines);
+                e.Graphics.DrawString(text, printFont, Brushes.Black, e.MarginBounds, StringFormat.GenericDefault);
+                printedChars += chars;
+                e.HasMorePages = printedChars < richInput.Text.Length;
+                if (!e.HasMorePages)
+                {
+                    printedChars = 0;
+                }
+            }
         }
 
         /// <summary>

@@ -176,15 +176,16 @@ namespace ZennoVik.Tests
         }
 
         [Fact]
-        public void CtrlDPrintsTheText()
+        public void CtrlDPrintsTheTextOnAsManyPagesAsItTakes()
         {
             PreviewPrintController preview = new PreviewPrintController();
             ((PrintDocument)typeof(ZennoVikMain).GetField("printDocument", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).PrintController = preview;
-            input.Text = "Gedruckt";
+            input.Text = String.Join("\n", Enumerable.Repeat("Gedruckt", 100));
             Editor.Press(main, Keys.Control | Keys.D, new Answers().ThenDialog(null, "OK"));
 
-            Bitmap page = (Bitmap)preview.GetPreviewPageInfo().Single().Image;
-            Assert.Contains(Enumerable.Range(0, 100), x => page.GetPixel(x, 10).GetBrightness() < 0.5);
+            PreviewPageInfo[] pages = preview.GetPreviewPageInfo();
+            Assert.Equal(2, pages.Length);
+            Assert.All(pages, page => Assert.Contains(Enumerable.Range(100, 100), x => ((Bitmap)page.Image).GetPixel(x, 110).GetBrightness() < 0.5));
         }
     }
 }
