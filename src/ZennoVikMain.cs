@@ -628,8 +628,10 @@ namespace ZennoVik
                         BlogIt dialog = new BlogIt(richInput.Text);
                         dialog.Show();
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        ZennoVikMessageBox frmNotBlogged = new ZennoVikMessageBox(ZennoVikLibrary.Utilities.ZennoVikMessageBoxTypes.Warning, "Der Blog-Dialog konnte nicht geöffnet werden. Fehler: " + ex.Message);
+                        frmNotBlogged.ShowDialog();
                     }
                 }
                 else
@@ -794,9 +796,10 @@ namespace ZennoVik
             {
                 try
                 {
-                    Stream stream = openFileDialog1.OpenFile();
-                    richInput.LoadFile(stream, RichTextBoxStreamType.PlainText);
-                    stream.Close();
+                    using (Stream stream = openFileDialog1.OpenFile())
+                    {
+                        richInput.LoadFile(stream, RichTextBoxStreamType.PlainText);
+                    }
                     initCache = richInput.Text;
                     fileName = openFileDialog1.FileName;
                     lblFileName.Text = fileName;
@@ -869,7 +872,7 @@ namespace ZennoVik
             {
                 KeyCtlF12();
             }
-            if (e.KeyCode != Keys.ShiftKey || e.KeyCode != Keys.Alt || e.KeyCode != Keys.Control)
+            if (e.KeyCode != Keys.ShiftKey && e.KeyCode != Keys.Menu && e.KeyCode != Keys.ControlKey)
             {
                 stroke = richInput.Text.Length;
                 lblStroke.Text = "Zeichen: " + stroke.ToString();
@@ -969,7 +972,7 @@ namespace ZennoVik
             }
             if (index >= 0)
             {
-                int len = searchText.Length;
+                int len = searchText.Trim().Length;
                 richInput.Select(index, len);
                 start = index + len;
             }
