@@ -460,7 +460,7 @@ namespace ZennoVik
         /// F1
         /// Opens help
         /// </summary>
-        private void KeyCtlF1()
+        private void KeyF1()
         {
             Help help = new Help(false);
             help.Show();
@@ -470,7 +470,7 @@ namespace ZennoVik
         /// F2
         /// Fullscreen handling.
         /// </summary>
-        private void KeyCtlF2()
+        private void KeyF2()
         {
             if (ControlBox == true)
             {
@@ -507,7 +507,7 @@ namespace ZennoVik
         /// F3
         /// Find next.
         /// </summary>
-        private void KeyCtlF3()
+        private void KeyF3()
         {
             if (!String.IsNullOrWhiteSpace(ZennoVikCache.Instance.SearchString))
             {
@@ -518,7 +518,7 @@ namespace ZennoVik
         /// <summary>
         /// F4
         /// </summary>
-        private void KeyCtlF4()
+        private void KeyF4()
         {
         }
 
@@ -526,7 +526,7 @@ namespace ZennoVik
         /// F5
         /// Opens the Liveview in a browser window.
         /// </summary>
-        private void KeyCtlF5()
+        private void KeyF5()
         {
             if (String.IsNullOrWhiteSpace(richInput.Text))
             {
@@ -548,7 +548,7 @@ namespace ZennoVik
         /// F6
         /// Shows settinhs window.
         /// </summary>
-        private void KeyCtlF6()
+        private void KeyF6()
         {
             ZennoVikSettings settings = new ZennoVikSettings();
             DialogResult result = settings.ShowDialog();
@@ -586,7 +586,7 @@ namespace ZennoVik
         /// F7
         /// Opens Browser.
         /// </summary>
-        private void KeyCtlF7()
+        private void KeyF7()
         {
             Browser browser = new Browser();
             browser.ShowDialog();
@@ -596,7 +596,7 @@ namespace ZennoVik
         /// F8
         /// Information Panel on/off
         /// </summary>
-        private void KeyCtlF8()
+        private void KeyF8()
         {
             if (panInfo.Visible == true)
             {
@@ -612,7 +612,7 @@ namespace ZennoVik
         /// F9
         /// Starts Blog it dialog.
         /// </summary>
-        private void KeyCtlF9()
+        private void KeyF9()
         {
             if (String.IsNullOrWhiteSpace(richInput.Text))
             {
@@ -646,7 +646,7 @@ namespace ZennoVik
         /// F10
         /// Posts to twitter...
         /// </summary>
-        private void KeyCtlF10()
+        private void KeyF10()
         {
             if (String.IsNullOrWhiteSpace(richInput.Text) || richInput.Text.Length > 140)
             {
@@ -669,7 +669,7 @@ namespace ZennoVik
         /// F11
         /// Takes care for copyright stuff.
         /// </summary>
-        private void KeyCtlF11()
+        private void KeyF11()
         {
             Copyright copyright = new Copyright();
             copyright.ShowDialog();
@@ -679,7 +679,7 @@ namespace ZennoVik
         /// F12
         /// Minimizes the window.
         /// </summary>
-        private void KeyCtlF12()
+        private void KeyF12()
         {
             {
                 this.WindowState = FormWindowState.Minimized;
@@ -826,51 +826,51 @@ namespace ZennoVik
         {
             if (e.KeyCode == Keys.F1)
             {
-                KeyCtlF1();
+                KeyF1();
             }
             if (e.KeyCode == Keys.F2)
             {
-                KeyCtlF2();
+                KeyF2();
             }
             if (e.KeyCode == Keys.F3)
             {
-                KeyCtlF3();
+                KeyF3();
             }
             if (e.KeyCode == Keys.F4)
             {
-                KeyCtlF4();
+                KeyF4();
             }
             if (e.KeyCode == Keys.F5)
             {
-                KeyCtlF5();
+                KeyF5();
             }
             if (e.KeyCode == Keys.F6)
             {
-                KeyCtlF6();
+                KeyF6();
             }
             if (e.KeyCode == Keys.F7)
             {
-                KeyCtlF7();
+                KeyF7();
             }
             if (e.KeyCode == Keys.F8)
             {
-                KeyCtlF8();
+                KeyF8();
             }
             if (e.KeyCode == Keys.F9)
             {
-                KeyCtlF9();
+                KeyF9();
             }
             if (e.KeyCode == Keys.F10)
             {
-                KeyCtlF10();
+                KeyF10();
             }
             if (e.KeyCode == Keys.F11)
             {
-                KeyCtlF11();
+                KeyF11();
             }
             if (e.KeyCode == Keys.F12)
             {
-                KeyCtlF12();
+                KeyF12();
             }
             if (e.KeyCode != Keys.ShiftKey && e.KeyCode != Keys.Menu && e.KeyCode != Keys.ControlKey)
             {
