@@ -55,7 +55,7 @@ namespace ZennoVik
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ZennoVikMain));
             this.RootPanel = new System.Windows.Forms.Panel();
-            this.panel4 = new System.Windows.Forms.Panel();
+            this.TextPanel = new System.Windows.Forms.Panel();
             this.richInput = new System.Windows.Forms.RichTextBox();
             this.RightPanel = new System.Windows.Forms.Panel();
             this.LeftPanel = new System.Windows.Forms.Panel();
@@ -77,7 +77,7 @@ namespace ZennoVik
             this.timUpdateChecker = new System.Windows.Forms.Timer(this.components);
             this.backgroundWorkerUpdater = new System.ComponentModel.BackgroundWorker();
             this.RootPanel.SuspendLayout();
-            this.panel4.SuspendLayout();
+            this.TextPanel.SuspendLayout();
             this.BottomPanel.SuspendLayout();
             this.panInfo.SuspendLayout();
             this.SuspendLayout();
@@ -85,7 +85,7 @@ namespace ZennoVik
             // RootPanel
             // 
             this.RootPanel.BackColor = System.Drawing.SystemColors.ActiveCaptionText;
-            this.RootPanel.Controls.Add(this.panel4);
+            this.RootPanel.Controls.Add(this.TextPanel);
             this.RootPanel.Controls.Add(this.RightPanel);
             this.RootPanel.Controls.Add(this.LeftPanel);
             this.RootPanel.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -95,16 +95,16 @@ namespace ZennoVik
             this.RootPanel.Size = new System.Drawing.Size(1239, 482);
             this.RootPanel.TabIndex = 1;
             // 
-            // panel4
+            // TextPanel
             // 
-            this.panel4.BackColor = System.Drawing.SystemColors.ActiveCaptionText;
-            this.panel4.Controls.Add(this.richInput);
-            this.panel4.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.panel4.Location = new System.Drawing.Point(401, 1);
-            this.panel4.Name = "panel4";
-            this.panel4.Padding = new System.Windows.Forms.Padding(5, 50, 5, 50);
-            this.panel4.Size = new System.Drawing.Size(437, 480);
-            this.panel4.TabIndex = 0;
+            this.TextPanel.BackColor = System.Drawing.SystemColors.ActiveCaptionText;
+            this.TextPanel.Controls.Add(this.richInput);
+            this.TextPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.TextPanel.Location = new System.Drawing.Point(401, 1);
+            this.TextPanel.Name = "TextPanel";
+            this.TextPanel.Padding = new System.Windows.Forms.Padding(5, 50, 5, 50);
+            this.TextPanel.Size = new System.Drawing.Size(437, 480);
+            this.TextPanel.TabIndex = 0;
             // 
             // richInput
             // 
@@ -295,7 +295,7 @@ namespace ZennoVik
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             this.Load += new System.EventHandler(this.ZennoVikMain_Load);
             this.RootPanel.ResumeLayout(false);
-            this.panel4.ResumeLayout(false);
+            this.TextPanel.ResumeLayout(false);
             this.BottomPanel.ResumeLayout(false);
             this.panInfo.ResumeLayout(false);
             this.panInfo.PerformLayout();
@@ -361,7 +361,7 @@ namespace ZennoVik
 
         private Panel panInfo;
 
-        private Panel panel4;
+        private Panel TextPanel;
 
         private PrintDialog printDialog;
 
@@ -577,7 +577,7 @@ namespace ZennoVik
                     LeftPanel.BackColor = backgroundcolordialog.Color;
                     RightPanel.BackColor = backgroundcolordialog.Color;
                     richInput.BackColor = backgroundcolordialog.Color;
-                    panel4.BackColor = backgroundcolordialog.Color;
+                    TextPanel.BackColor = backgroundcolordialog.Color;
                 }
             }
         }
