@@ -309,8 +309,7 @@ namespace ZennoVik
         private IContainer components;
 
         /// <summary>
-        /// Intitializing cache to pass to FileCache.
-        /// This is the relative path to the application.
+        /// The text as it was last opened or saved.
         /// </summary>
         private string initCache = string.Empty;
 
@@ -335,7 +334,7 @@ namespace ZennoVik
         private int stroke;
 
         /// <summary>
-        /// Start value.
+        /// Where the next search starts.
         /// </summary>
         private int start;
 
@@ -546,7 +545,7 @@ namespace ZennoVik
 
         /// <summary>
         /// F6
-        /// Shows settinhs window.
+        /// Shows settings window.
         /// </summary>
         private void KeyF6()
         {
@@ -681,9 +680,7 @@ namespace ZennoVik
         /// </summary>
         private void KeyF12()
         {
-            {
-                this.WindowState = FormWindowState.Minimized;
-            }
+            this.WindowState = FormWindowState.Minimized;
         }
 
         /// <summary>
@@ -750,7 +747,7 @@ namespace ZennoVik
             {
                 Search(frmUserInput.ValidatedUserInput);
 
-                //Remeber this string for coming search events.
+                //Remember this string for coming search events.
                 ZennoVikCache.Instance.SearchString = frmUserInput.ValidatedUserInput;
             }
         }
@@ -877,12 +874,12 @@ namespace ZennoVik
                 stroke = richInput.Text.Length;
                 lblStroke.Text = "Zeichen: " + stroke.ToString();
             }
-            if (e.KeyCode == Keys.Return || e.KeyCode == Keys.Return)
+            if (e.KeyCode == Keys.Return)
             {
-                System.Media.SoundPlayer enterPlyer = new System.Media.SoundPlayer(GlobalResources.typewriter_key_1);
-                enterPlyer.Play();
+                System.Media.SoundPlayer enterPlayer = new System.Media.SoundPlayer(GlobalResources.typewriter_key_1);
+                enterPlayer.Play();
             }
-            if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Back || e.KeyCode == Keys.Return || e.KeyCode == Keys.Return)
+            if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Back || e.KeyCode == Keys.Return)
             {
                 lblWords.Text = "Wörter: " + Regex.Matches(richInput.Text, @"\w{1,}").Count;
             }
@@ -954,7 +951,7 @@ namespace ZennoVik
         }
 
         /// <summary>
-        /// Search function that searches for a string whithin text.
+        /// Search function that searches for a string within text.
         /// </summary>
         /// <param name="searchText">The text to search for.</param>
         private void Search(string searchText)
