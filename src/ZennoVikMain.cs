@@ -400,10 +400,10 @@ namespace ZennoVik
                     msg.TopMost = true;
                     msg.ShowInTaskbar = false;
                     msg.ShowIcon = false;
-                    DialogResult result = msg.ShowDialog();
+                    // The question and the download run on the window's thread, where its windows and events belong.
+                    DialogResult result = (DialogResult)Invoke(new Func<DialogResult>(msg.ShowDialog));
                     if (result == System.Windows.Forms.DialogResult.Yes)
                     {
-                        // The download starts on the window's thread, so that its events come back to that thread.
                         Invoke((MethodInvoker)delegate
                         {
                             #region Download
