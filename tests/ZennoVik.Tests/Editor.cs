@@ -32,7 +32,8 @@ namespace ZennoVik.Tests
                 }
                 else if (form != null)
                 {
-                    steps.Dequeue().Item2(form);
+                    // Answered after the tick: a window that the answer opens would stop this timer for as long as it is open.
+                    form.BeginInvoke(steps.Dequeue().Item2, form);
                 }
             };
         }
